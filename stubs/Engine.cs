@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static double time;
 
         public static int RunningCoroutines => coroutines.Count;
-        public static IEnumerable<GameObject> Objects => objects;
 
         /// <summary>
         /// Destroys the last scene's objects, then builds the new one. Its objects wake when the load

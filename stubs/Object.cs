@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -57,7 +58,7 @@ namespace UnityEngine
                         var value = field.GetValue(component);
                         if (value is Object reference && copies.TryGetValue(reference, out var mapped))
                             field.SetValue(component, mapped);
-                        else if (value != null && value.GetType().Namespace == "UnityEngine.Events")
+                        else if (value is UnityEvent || value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(UnityEvent<>))
                             field.SetValue(component, Activator.CreateInstance(value.GetType()));
                     }
                 }

@@ -27,7 +27,8 @@ public class JobTests : Play
     {
         Battle();
         Assert.Equal(new[] { "Soldier", "Doctor", "Enemy", "Enemy" }, Game.units.Select(u => u.unitClassData.name));
-        var view = Do("press Wait", "press Wait");
+        Assert.Contains("Icon: Doctor\nIcon: Enemy\nIcon: Enemy\nIcon: Soldier\n", Do("press Wait"));
+        var view = Do("press Wait");
         Assert.Same(Named("Soldier"), Game.currentUnit);
         Assert.Equal(2, PlayerManger.Instance.totalCycles);
         Assert.Contains("Cycles: 2", view);
@@ -65,7 +66,7 @@ public class JobTests : Play
     [Fact]
     public void Attack_MarksFoesRedDealsTheAttackAndKills()
     {
-        Battle();
+        Assert.Contains("[Attack] greyed\n[Skills] greyed", Battle());
         Approach();
         Do("press Attack");
         Assert.Equal(Color.red, ColorAt(3, 1));

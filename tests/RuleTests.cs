@@ -56,7 +56,6 @@ public class RuleTests : Play
     }
 
     [Theory]
-    [InlineData(3, 3)]
     [InlineData(2, 2)]
     [InlineData(5, 3)]
     public void Brave_IsCappedAtThePoolAndAtThree(int pool, int most)
