@@ -65,6 +65,7 @@ public static class Scene
         battle.hpBar = Child(hud, "HP Bar").AddComponent<Image>();
         player.cyclesNumber = Text(hud, "Cycles");
         battle.braveResourceText = Text(hud, "Brave Pool").gameObject;
+        battle.braveText = Text(hud, "Brave Points").gameObject;
         Button(hud, "Rewind", battle.LoadRewindState);
 
         battle.initiative = Child(canvas, "Initiative").AddComponent<InitiativeManager>();
@@ -79,7 +80,6 @@ public static class Scene
         battle.actionsPanel.braveButton = Button(actions, "Brave", battle.ShowBravePanel, battle.StartBrave);
 
         battle.bravePanel = Panel(canvas, "Brave Panel");
-        battle.braveText = Text(battle.bravePanel, "Brave").gameObject;
         Button(battle.bravePanel, "+", () => battle.AddBrave(true));
         Button(battle.bravePanel, "-", () => battle.AddBrave(false));
         Button(battle.bravePanel, "Confirm", battle.ConfirmBrave);

@@ -32,6 +32,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             EventSystem.over = null;
             Input.mousePosition = new Vector3(-100, -100, 0);
+            Input.EndFrame();
             loading = true;
             try { build(); }
             finally { loading = false; }
