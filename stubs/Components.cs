@@ -38,13 +38,9 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public class SpriteRenderer : Component
     {
-        public bool enabled { get; set; } = true;
-    }
-
-    public class SpriteRenderer : Renderer
-    {
+        public bool enabled = true;
         public Sprite sprite;
         public Color color = Color.white;
     }
