@@ -38,7 +38,7 @@ public class BattleGrid : MonoBehaviour
             {
                 // Grid x maps to world x and grid y maps to world z. With scale 1 and spacing 0.1,
                 // tile (2,3) sits 2.2 along x and 3.3 along z from the grid origin.
-                var tile = Instantiate(tilePrefab, new Vector3(transform.position.x + (scale + tileSpacing) * x, 0, transform.position.y + (scale + tileSpacing) * y), tilePrefab.transform.rotation);
+                var tile = Instantiate(tilePrefab, new Vector3(transform.position.x + (scale + tileSpacing) * x, 0, transform.position.z + (scale + tileSpacing) * y), tilePrefab.transform.rotation);
                 tile.transform.SetParent(transform);
                 GridTile gridTile = tile.GetComponent<GridTile>();
                 gridTile.gridPos = new Vector2Int(x, y);

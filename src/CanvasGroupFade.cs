@@ -23,18 +23,21 @@ public class CanvasGroupFade : MonoBehaviour
 
     public void FadeIn()
     {
-        // Fades start from the current alpha, so an interrupted fade continues from where it
-        // stopped.
+        // A new fade stops the one still running and starts from the current alpha, so an
+        // interrupted fade continues from where it stopped.
+        StopAllCoroutines();
         StartCoroutine(FadeCanvas(canvasGroup.alpha, 1f, fadeInTime, true));
     }
 
     public void FadeOut()
     {
+        StopAllCoroutines();
         StartCoroutine(FadeCanvas(canvasGroup.alpha, 0f, fadeOutTime, true));
     }
 
     public void FadeOutNoEvent()
     {
+        StopAllCoroutines();
         StartCoroutine(FadeCanvas(canvasGroup.alpha, 0f, fadeOutTime, false));
     }
 

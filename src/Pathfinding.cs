@@ -117,6 +117,7 @@ public class Pathfinding : MonoBehaviour
         List<GridTile> movementRangeTiles = new List<GridTile>();
         HashSet<GridTile> attackerRange = new HashSet<GridTile>();
 
+        startTile.gCost = 0;
         openSet.Add(battleGrid.grid[startTile.gridPos.x, startTile.gridPos.y]);
 
         while (openSet.Count > 0)
@@ -131,7 +132,10 @@ public class Pathfinding : MonoBehaviour
             }
 
             openSet.Remove(currentTile);
-            movementRangeTiles.Add(currentTile);
+            if (!movementRangeTiles.Contains(currentTile))
+            {
+                movementRangeTiles.Add(currentTile);
+            }
 
             foreach (GridTile neighbour in battleGrid.GetNeighbours(currentTile))
             {
@@ -152,7 +156,7 @@ public class Pathfinding : MonoBehaviour
                     continue;
                 }
 
-                if (movementRangeTiles.Contains(neighbour) && newMovementCostToNeighbour > neighbour.gCost)
+                if (movementRangeTiles.Contains(neighbour) && newMovementCostToNeighbour >= neighbour.gCost)
                 {
                     continue;
                 }

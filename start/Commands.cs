@@ -81,7 +81,7 @@ public static class Commands
         var grid = BattleGrid.Instance;
         float step = grid.scale + grid.tileSpacing;
         EventSystem.MovePointerOnto(null);
-        Input.mousePosition = new Vector3(grid.transform.position.x + step * x, grid.transform.position.y + step * y, 0);
+        Input.mousePosition = new Vector3(grid.transform.position.x + step * x, grid.transform.position.z + step * y, 0);
         return true;
     }
 

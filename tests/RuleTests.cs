@@ -38,7 +38,10 @@ public class RuleTests : Play
     public void MovementRange_EndsAtTheStatCountingStepsAroundWalls()
     {
         Battle();
+        // A cost that an earlier search left on the start tile does not shrink the range.
+        Tile(1, 2).gCost = 4;
         var range = Pathfinding.Instance.GetMovementRange(Tile(1, 2), 2);
+        Assert.Equal(range.Distinct().Count(), range.Count);
         Assert.Contains(Tile(2, 1), range);
         Assert.Contains(Tile(1, 4), range);
         Assert.DoesNotContain(Tile(3, 2), range);
