@@ -21,11 +21,6 @@ public class EnemyManager : MonoBehaviour
 
         var pathfinding = Pathfinding.Instance;
         var battle = BattleManager.Instance;
-        // Searches keep their costs on the tiles, so the last search's are cleared first.
-        foreach (var tile in pathfinding.battleGrid.grid)
-        {
-            tile.ResetPathfindValues();
-        }
         List<GridTile> movementRange = pathfinding.GetMovementRange(enemy.currentTile, enemy.movementStat);
         HashSet<GridTile> reach = pathfinding.GetTilesInAttackRange(movementRange, enemy.attackRange);
 
