@@ -298,12 +298,11 @@ public class BattleManager : MonoBehaviour
     {
         allyTiles = new List<GridTile>();
         allies = new List<Unit>();
-        Unit hasAttacked = currentUnit;
 
         // Reach uses attackRange as a Manhattan distance and ignores obstacles. The unit's own
         // tile is included, and its own unit matches its side, so the unit is listed whenever its
         // tile is marked occupied.
-        var range = battleGrid.GetTilesInRange(hasAttacked.currentTile, hasAttacked.attackRange);
+        var range = battleGrid.GetTilesInRange(currentUnit.currentTile, currentUnit.attackRange);
 
         foreach (var tile in battleGrid.grid)
         {
@@ -361,9 +360,8 @@ public class BattleManager : MonoBehaviour
     {
         enemyTiles = new List<GridTile>();
         enemies = new List<Unit>();
-        Unit hasAttacked = currentUnit;
 
-        var range = battleGrid.GetTilesInRange(hasAttacked.currentTile, hasAttacked.attackRange);
+        var range = battleGrid.GetTilesInRange(currentUnit.currentTile, currentUnit.attackRange);
 
         foreach (var tile in battleGrid.grid)
         {
@@ -427,7 +425,7 @@ public class BattleManager : MonoBehaviour
     {
         currentUnit.SetSpriteAttack();
         // The heal is twice the attack stat. An attack of 7 restores 14.
-        allies[allyTiles.IndexOf(hitTile)].HealDamage((int)(currentUnit.attack * 2));
+        allies[allyTiles.IndexOf(hitTile)].HealDamage(currentUnit.attack * 2);
         Debug.Log("Heal " + currentUnit.attack + " damage. Currently, " + allies[allyTiles.IndexOf(hitTile)].currentHealth + " / " + allies[allyTiles.IndexOf(hitTile)].maxHealth + " HP");
         foreach (var tile in BattleGrid.Instance.grid)
         {
@@ -441,7 +439,7 @@ public class BattleManager : MonoBehaviour
     {
         // The cast to float avoids integer division, and maxHealth must be non-zero. With a max of
         // 30, 8 HP (0.27) shows red, 12 HP (0.4) yellow, and 15 HP (exactly 0.5) green.
-        float percent = (float)currentUnit.currentHealth / (float)currentUnit.maxHealth;
+        float percent = (float)currentUnit.currentHealth / currentUnit.maxHealth;
         hpAmount.value = percent;
         if (percent < 0.3f)
         {
