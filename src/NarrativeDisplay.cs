@@ -42,14 +42,12 @@ public class NarrativeDisplay : MonoBehaviour
         // is shown and the next click goes to the main menu.
         if (levelManager.currentLevel >= levelManager.levels.Count)
         {
-            var postGameNarrative = postGameStrings;
-            StartCoroutine(DisplayNarrativeText(postGameNarrative));
+            StartCoroutine(DisplayNarrativeText(postGameStrings));
             isGameOver = true;
         }
         else
         {
-            var narrativeText = levelManager.levels[levelManager.currentLevel].narrativeStrings;
-            StartCoroutine(DisplayNarrativeText(narrativeText));
+            StartCoroutine(DisplayNarrativeText(levelManager.levels[levelManager.currentLevel].narrativeStrings));
         }
     }
 
