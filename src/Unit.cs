@@ -172,7 +172,7 @@ public class Unit : MonoBehaviour
         sprite.sprite = attackSprite;
     }
 
-    public void SetSpriteIlde()
+    public void SetSpriteIdle()
     {
         sprite.sprite = idleSprite;
     }
@@ -216,7 +216,7 @@ public class Unit : MonoBehaviour
           KillUnit();
         }
         // Resets the acting unit's sprite, not this unit's.
-        battle.currentUnit.SetSpriteIlde();
+        battle.currentUnit.SetSpriteIdle();
         battle.CheckLevelComplete();
     }
 
